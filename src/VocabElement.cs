@@ -105,8 +105,9 @@ public class VocabElement
 
     public static int CompareExercisePrio(VocabElement v1, VocabElement v2)
     {
-        // Sorts weaker words first: skill 3 goes after 1 (sign 1 times clamp of 2 gives 1), and -3
-        // goes before -1 (sign -1 times clamp of 2 gives -1).
+        // Sorts weaker words first: skill 3 goes after 1 (sign 1 times clamp of 2 gives 1), -3
+        // goes before -1 (sign -1 times clamp of 2 gives -1), and 0 goes after -2 and before 1
+        // (the sign of the sum is the other skill's sign).
         int item1 = v1.skill;
         int item2 = v2.skill;
         // Second factor: the random value
@@ -123,7 +124,7 @@ public class VocabElement
         if (item1 > 0 && item2 < 0)
             return 1;
 
-        return System.Math.Sign(item1) * System.Math.Clamp(System.Math.Abs(item1) - System.Math.Abs(item2), -1, 1);
+        return System.Math.Sign(item1 + item2) * System.Math.Clamp(System.Math.Abs(item1) - System.Math.Abs(item2), -1, 1);
     }
 
     public static int CompareWord(VocabElement v1, VocabElement v2)
