@@ -229,10 +229,10 @@ public class MenuController : MonoBehaviour
         }        
     }
 
-    // destroys all children of the vocabButtonParent except the first
+    // destroys all children of the vocabButtonParent
     private void ClearVocabButtonParent()
     {
-        for (int i = vocabButtonParent.transform.childCount - 1; i > 0; i--)
+        for (int i = vocabButtonParent.transform.childCount - 1; i >= 0; i--)
         {
             Destroy(vocabButtonParent.transform.GetChild(i).gameObject);
         }
