@@ -118,11 +118,12 @@ public class MenuController : MonoBehaviour
 
     /// <summary>
     /// Splits on both full stops and line breaks, so "a. b" gives "a" and " b"; empty pieces are
-    /// kept, and an empty input gives a list with one empty string.
+    /// dropped, so an empty input gives an empty list and the line break after ConvertToString's
+    /// last item adds no item.
     /// </summary>
     private List<string> ConvertToList(string input)
     {
-        return new List<string>(input.Split('.', '\n'));
+        return new List<string>(input.Split(new[] { '.', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
     }
     /// <summary>
     /// Puts each item on its own line, with a line break after the last item too; an empty list
