@@ -476,6 +476,8 @@ public class MenuController : MonoBehaviour
         oForms.text = ConvertToString(currentExerciseWord.otherLanguage.additionalForms);
         oExpr.text = ConvertToString(currentExerciseWord.otherLanguage.expressions);
         oNotes.text = currentExerciseWord.otherLanguage.notes;
+        foreach (TextMeshProUGUI part in new[] { gerForms, gerExpr, gerNotes, oForms, oExpr, oNotes })
+            part.gameObject.SetActive(true);
 
 
         // Random.value lies between 0 and 1, so each side is hidden with about equal chance.
