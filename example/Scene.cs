@@ -120,16 +120,7 @@ public class Scene
         if (objects.ContainsKey(button))
             Click(Get<Button>(button));
         else if (handler != null)
-        {
-            try
-            {
-                handler.Invoke(menu, handler.GetParameters().Length == 0 ? null : new object[] { n });
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
-        }
+            handler.Invoke(menu, BindingFlags.DoNotWrapExceptions, null, handler.GetParameters().Length == 0 ? null : new object[] { n }, null);
         else
             throw new ArgumentException("unknown button: " + name);
     }
