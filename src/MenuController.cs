@@ -208,6 +208,9 @@ public class MenuController : MonoBehaviour
         // created from Z to A.
         currentVocabElements.Sort(VocabElement.CompareWord);
 
+        // A file with no entries shows no entry, not the one of the language opened before.
+        currentVocab = null;
+        word.text = skill.text = forms.text = expressions.text = notes.text = "";
         foreach (VocabElement v in currentVocabElements)
         {
             GameObject buttonInstance = Instantiate(vocabButtonPrefab, vocabButtonParent.transform);
@@ -315,6 +318,9 @@ public class MenuController : MonoBehaviour
 
     public void Edit()
     {
+        if (currentVocab == null)
+            return;
+
         // From now on ConfirmNewVocab overwrites the fields of currentVocab instead of adding an
         // entry.
         edit = true;

@@ -79,8 +79,8 @@ public class JobTests
     public void J5_ANewEntryIsSavedListedAndShown_ACancelledOneIsNot()
     {
         Save("Leer.xml");
-        Scene scene = Play(new Scene(), "language 1");
-        Assert.Contains("title: Übersicht: Leer\n", scene.Screen());
+        Scene scene = Play(new Scene(), "language 1", "press Edit");
+        Assert.StartsWith("== languageOverviewMenu ==\ntitle: Übersicht: Leer\n", scene.Screen());
 
         Play(scene, "press NewVocab", "type germanWord Haus", "type germanForms des Hauses. die Häuser",
             "type germanExpressions zu Hause", "type germanNotes das", "type otherWord house", "type otherForms houses",
@@ -144,7 +144,9 @@ public class JobTests
         File.Delete(Path.Combine(Folder, "Englisch.xml"));
         Save("Leer.xml");
         Assert.Equal("== startMenu ==\n  1. Leer\n", Play(scene, "press OpenStartMenu").Screen());
-        Assert.DoesNotContain("  1. ", Play(scene, "language 1").Screen());
+        string empty = Play(scene, "language 1").Screen();
+        Assert.DoesNotContain("  1. ", empty);
+        Assert.DoesNotContain("house", empty);
 
         Assert.Equal("== startMenu ==\n  1. Leer\n", RunExample("", "press Quit\npress AddNewLanguage\n"));
     }
