@@ -7,6 +7,7 @@
  * and exercise handlers, because it sets the file name and the list they rely on.
  */
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -442,8 +443,9 @@ public class MenuController : MonoBehaviour
     private void StartExerciseing()
     {
         // Copies the list but not the entries: skill changes made to cards reach
-        // currentVocabElements and are saved by StopExerciseing.
-        exerciseOrder = new List<VocabElement>(currentVocabElements);
+        // currentVocabElements and are saved by StopExerciseing. The copy is shuffled, so cards
+        // with the same skill, which CompareExercisePrio leaves equal, come up in a random order.
+        exerciseOrder = new List<VocabElement>(currentVocabElements.OrderBy(v => Random.value));
         exerciseOrder.Sort(VocabElement.CompareExercisePrio);
 
         // The language label is set only when there is a card; with none, NextWord ends the

@@ -110,12 +110,11 @@ public class VocabElement
         // (the sign of the sum is the other skill's sign).
         int item1 = v1.skill;
         int item2 = v2.skill;
-        // Second factor: the random value
+        // Equal skills are equal, so that a sort gets the same answer each time it compares two
+        // cards; StartExerciseing shuffles the cards before sorting them.
         if (item1 == item2)
         {
-            // Equal skills get a random order, so cards with the same score come up shuffled each
-            // time the list is sorted.
-            return UnityEngine.Random.value < 0.5f ? -1 : 1;
+            return 0;
         }
 
         // Every negative score comes before every positive one.

@@ -183,6 +183,7 @@ public class JobTests
             cards.Add(Entry("a", "b", skill));
         cards.Sort(VocabElement.CompareExercisePrio);
         Assert.Equal(new[] { -5, -2, 0, 0, 0, 1, 3 }, cards.ConvertAll(v => v.skill));
+        Assert.Equal(0, VocabElement.CompareExercisePrio(cards[2], cards[2]));
     }
 
     [Fact]
@@ -214,6 +215,15 @@ public class JobTests
             Play(scene, "press NextWord 0");
         }
         Assert.StartsWith("== languageOverviewMenu ==", scene.Screen());
+
+        // Cards with the same skill come up in a random order.
+        HashSet<string> firstCards = new HashSet<string>();
+        for (int run = 0; run < 30; run++)
+        {
+            firstCards.Add(Play(scene, "press Exercise", "press ShowOtherLanguage").Screen().Split("gerWord: ")[1].Split('\n')[0]);
+            Play(scene, "press StopExerciseing");
+        }
+        Assert.True(firstCards.Count > 1);
     }
 
     private static Scene Play(Scene scene, params string[] commands)
