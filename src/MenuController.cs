@@ -397,6 +397,9 @@ public class MenuController : MonoBehaviour
             currentVocab.otherLanguage.additionalForms = ConvertToList(otherForms.text);
             currentVocab.otherLanguage.expressions = ConvertToList(otherExpressions.text);
             currentVocab.otherLanguage.notes = otherNotes.text;
+            // The entry buttons stand in the order of currentVocabElements, so this relabels its
+            // button.
+            vocabButtonParent.transform.GetChild(currentVocabElements.IndexOf(currentVocab)).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = currentVocab.german.baseWord + " / " + currentVocab.otherLanguage.baseWord;
         }
         else
         {
