@@ -50,7 +50,7 @@ public class VocabRW
         }
 
         XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<VocabElement>));
-        StreamReader reader         = new StreamReader($"{DIR}{filename}");
+        using StreamReader reader   = new StreamReader($"{DIR}{filename}");
         vocabs                      = (List<VocabElement>)xmlSerializer.Deserialize(reader);
         Debug.Log("Reading completed");
         reader.Close();
