@@ -201,8 +201,8 @@ public class MenuController : MonoBehaviour
         languageFileName = fileName;
         // Takes the language name stored in the first entry; a file with no entries falls back to
         // its name without ".xml", e.g. "Englisch.xml" gives "Englisch".
-        title.text = "Übersicht: " + (currentVocabElements.Count > 0 ? currentVocabElements[0].secondLanguage : fileName[0..(fileName.Length - 4 - 0)]);
-        languageButtonText.text = currentVocabElements.Count > 0 ? currentVocabElements[0].secondLanguage : fileName[0..(fileName.Length - 4 - 0)];
+        title.text = "Übersicht: " + (currentVocabElements.Count > 0 ? currentVocabElements[0].secondLanguage : fileName[0..(fileName.Length - 4)]);
+        languageButtonText.text = currentVocabElements.Count > 0 ? currentVocabElements[0].secondLanguage : fileName[0..(fileName.Length - 4)];
 
 
         // CompareWord sorts by the other-language word in descending order, so the buttons are
@@ -420,7 +420,7 @@ public class MenuController : MonoBehaviour
             VocabElement currentVocabLocal = new VocabElement(
                 germanInfo,
                 otherInfo,
-                languageFileName[0..(languageFileName.Length - 4 - 0)],
+                languageFileName[0..(languageFileName.Length - 4)],
                 0
                 );
             currentVocabElements.Add(currentVocabLocal);
