@@ -285,7 +285,7 @@ public class MenuController : MonoBehaviour
         // skill belongs to the whole entry and is the same on both sides; forms and expressions
         // are shown one per line.
         word.text = currentVocab.german.baseWord;
-        skill.text = currentVocab.skill.ToString() ?? "";
+        skill.text = currentVocab.skill.ToString();
         forms.text = ConvertToString(currentVocab.german.additionalForms);
         expressions.text = ConvertToString(currentVocab.german.expressions);
         notes.text = currentVocab.german.notes;
@@ -300,7 +300,7 @@ public class MenuController : MonoBehaviour
         otherDisplayButton.interactable = false;
 
         word.text = currentVocab.otherLanguage.baseWord;
-        skill.text = currentVocab.skill.ToString() ?? "";
+        skill.text = currentVocab.skill.ToString();
         forms.text = ConvertToString(currentVocab.otherLanguage.additionalForms);
         expressions.text = ConvertToString(currentVocab.otherLanguage.expressions);
         notes.text = currentVocab.otherLanguage.notes;
