@@ -108,22 +108,22 @@ public class VocabElement
         // Sorts weaker words first: skill 3 goes after 1 (sign 1 times clamp of 2 gives 1), -3
         // goes before -1 (sign -1 times clamp of 2 gives -1), and 0 goes after -2 and before 1
         // (the sign of the sum is the other skill's sign).
-        int item1 = v1.skill;
-        int item2 = v2.skill;
+        int skill1 = v1.skill;
+        int skill2 = v2.skill;
         // Equal skills are equal, so that a sort gets the same answer each time it compares two
         // cards; StartExerciseing shuffles the cards before sorting them.
-        if (item1 == item2)
+        if (skill1 == skill2)
         {
             return 0;
         }
 
         // Every negative score comes before every positive one.
-        if (item1 < 0 && item2 > 0)
+        if (skill1 < 0 && skill2 > 0)
             return -1;
-        if (item1 > 0 && item2 < 0)
+        if (skill1 > 0 && skill2 < 0)
             return 1;
 
-        return System.Math.Sign(item1 + item2) * System.Math.Clamp(System.Math.Abs(item1) - System.Math.Abs(item2), -1, 1);
+        return System.Math.Sign(skill1 + skill2) * System.Math.Clamp(System.Math.Abs(skill1) - System.Math.Abs(skill2), -1, 1);
     }
 
     public static int CompareWord(VocabElement v1, VocabElement v2)
